@@ -134,9 +134,9 @@ namespace MicroGOL
 		{
 			if(bmp1 == null)
 			{
-				bmp1 = new Bitmap(ClientSize.Width, ClientSize.Height, PixelFormat.Format16bppRgb565);
+				bmp1 = new Bitmap(ClientSize.Width, ClientSize.Height, PixelFormat.Format32bppRgb);
 				Graphics.FromImage(bmp1).Clear(Color.White);
-				bmp2 = new Bitmap(ClientSize.Width, ClientSize.Height, PixelFormat.Format16bppRgb565);
+				bmp2 = new Bitmap(ClientSize.Width, ClientSize.Height, PixelFormat.Format32bppRgb);
 				
 				// Seeds the board only once, when the bitmaps are first created.
 				mniFPentomino_Click(null, null);
@@ -146,19 +146,19 @@ namespace MicroGOL
 		}
 
 		/// <summary>
-		/// Computes one generation from bmp1 into bmp2, then swaps them. A black pixel (0) is a
-		/// live cell; a white RGB565 pixel reads as -1 and is a dead cell.
+		/// Computes one generation from bmp1 into bmp2, then swaps them. Each pixel is read by its
+		/// low 16 bits: black reads as 0 and is a live cell; white reads as -1 and is a dead cell.
 		/// </summary>
 		private unsafe void timer_Tick(object sender, System.EventArgs e)
 		{
 			if(bmp1 == null)
 				return;
 
-			BitmapData bmp1Lock = bmp1.LockBits(new Rectangle(0, 0, bmp1.Width, bmp1.Height), ImageLockMode.ReadWrite, PixelFormat.Format16bppRgb565);
-			BitmapData bmp2Lock = bmp2.LockBits(new Rectangle(0, 0, bmp2.Width, bmp2.Height), ImageLockMode.ReadWrite, PixelFormat.Format16bppRgb565);
+			BitmapData bmp1Lock = bmp1.LockBits(new Rectangle(0, 0, bmp1.Width, bmp1.Height), ImageLockMode.ReadWrite, PixelFormat.Format32bppRgb);
+			BitmapData bmp2Lock = bmp2.LockBits(new Rectangle(0, 0, bmp2.Width, bmp2.Height), ImageLockMode.ReadWrite, PixelFormat.Format32bppRgb);
 
-			short* pBuf = (short*)bmp1Lock.Scan0.ToPointer();
-			short* pBmp = (short*)bmp2Lock.Scan0.ToPointer();
+			int* pBuf = (int*)bmp1Lock.Scan0.ToPointer();
+			int* pBmp = (int*)bmp2Lock.Scan0.ToPointer();
 			
 			int w = bmp1Lock.Width;
 			int h = bmp1Lock.Height;
@@ -173,14 +173,14 @@ namespace MicroGOL
 				// Each column sum starts at 3 and adds three cells of 0 or -1, so it equals the
 				// live count in that column; for example, two live cells give 3 - 1 = 2.
 				int box0 = 3;
-				box0 += pBuf[ya*w + rm];
-				box0 += pBuf[y*w + rm];
-				box0 += pBuf[yc*w + rm];
+				box0 += (short)pBuf[ya*w + rm];
+				box0 += (short)pBuf[y*w + rm];
+				box0 += (short)pBuf[yc*w + rm];
 
 				int box1 = 3;
-				box1 += pBuf[ya*w];
-				box1 += pBuf[y*w];
-				box1 += pBuf[yc*w];
+				box1 += (short)pBuf[ya*w];
+				box1 += (short)pBuf[y*w];
+				box1 += (short)pBuf[yc*w];
 
 				// box is the live count of the 3x3 block, including the cell itself. It starts
 				// with the wrapped left column rm and column 0. box2 is 0 so the first subtraction
@@ -191,16 +191,16 @@ namespace MicroGOL
 				for(int x=1, tx=0; tx<w; tx++)
 				{
 					short result = -1;
-					bool off = pBuf[tof] == 0;
+					bool off = (short)pBuf[tof] == 0;
 					// Slides the window one column right: the oldest column leaves and column x
 					// enters, where x runs one ahead of tx.
 					box -= box2;
 					box2 = box0;
 					box0 = box1;
 					box1 = 3;
-					box1 += pBuf[ya*w + x];
-					box1 += pBuf[y*w + x];
-					box1 += pBuf[yc*w + x];
+					box1 += (short)pBuf[ya*w + x];
+					box1 += (short)pBuf[y*w + x];
+					box1 += (short)pBuf[yc*w + x];
 					box += box1;
 					// A block count of 3 means either a dead cell with 3 neighbours or a live cell
 					// with 2. A count of 4 on a live cell means 3 neighbours.
@@ -236,9 +236,9 @@ namespace MicroGOL
 				return;
 			
 			Random r = new Random();
-			BitmapData bmp1Pix = bmp1.LockBits(new Rectangle(0, 0, bmp1.Width, bmp1.Height), ImageLockMode.ReadWrite, PixelFormat.Format16bppRgb565);
+			BitmapData bmp1Pix = bmp1.LockBits(new Rectangle(0, 0, bmp1.Width, bmp1.Height), ImageLockMode.ReadWrite, PixelFormat.Format32bppRgb);
 
-			short* pBuf = (short*)bmp1Pix.Scan0.ToPointer();
+			int* pBuf = (int*)bmp1Pix.Scan0.ToPointer();
 			
 			int w = bmp1Pix.Width;
 			int h = bmp1Pix.Height;
