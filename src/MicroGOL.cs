@@ -135,7 +135,8 @@ namespace MicroGOL
 			if(bmp1 == null)
 			{
 				bmp1 = new Bitmap(ClientSize.Width, ClientSize.Height, PixelFormat.Format32bppRgb);
-				Graphics.FromImage(bmp1).Clear(Color.White);
+				using(Graphics g = Graphics.FromImage(bmp1))
+					g.Clear(Color.White);
 				bmp2 = new Bitmap(ClientSize.Width, ClientSize.Height, PixelFormat.Format32bppRgb);
 				
 				// Seeds the board only once, when the bitmaps are first created.
@@ -265,7 +266,8 @@ namespace MicroGOL
 			if(bmp1 == null)
 				return;
 
-			Graphics.FromImage(bmp1).Clear(Color.White);
+			using(Graphics g = Graphics.FromImage(bmp1))
+				g.Clear(Color.White);
 
 			bmp1.SetPixel(bmp1.Width/2, bmp1.Height/2, Color.Black);
 			bmp1.SetPixel(bmp1.Width/2 - 1, bmp1.Height/2, Color.Black);
