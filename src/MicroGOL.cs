@@ -192,7 +192,7 @@ namespace MicroGOL
 				for(int x=1, tx=0; tx<w; tx++)
 				{
 					short result = -1;
-					bool off = (short)pBuf[tof] == 0;
+					bool alive = (short)pBuf[tof] == 0;
 					// Slides the window one column right: the oldest column leaves and column x
 					// enters, where x runs one ahead of tx.
 					box -= box2;
@@ -205,7 +205,7 @@ namespace MicroGOL
 					box += box1;
 					// A block count of 3 means either a dead cell with 3 neighbours or a live cell
 					// with 2. A count of 4 on a live cell means 3 neighbours.
-					if(box == 3 || (off && box == 4))
+					if(box == 3 || (alive && box == 4))
 						result = 0;
 					pBmp[tof] = result;
 					
