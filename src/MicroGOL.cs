@@ -29,7 +29,6 @@ namespace MicroGOL
 		/// <summary>
 		/// Erforderliche Designervariable.
 		/// </summary>
-	
 		private System.ComponentModel.IContainer components = null;
 
 		public Form1()
