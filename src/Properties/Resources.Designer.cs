@@ -3,7 +3,7 @@ namespace MicroGOL.Properties
 	/// <summary>
 	///   A strongly-typed resource class, for looking up localized strings, etc.
 	/// </summary>
-	// Diese Klasse wurde von der StronglyTypedResourceBuilder automatisch generiert
+	// Diese Klasse wurde von der StronglyTypedResourceBuilder
 	// -Klasse über ein Tool wie ResGen oder Visual Studio automatisch generiert.
 	// Um einen Member hinzuzufügen oder zu entfernen, bearbeiten Sie die .ResX-Datei und führen dann ResGen
 	// mit der /str-Option erneut aus, oder Sie erstellen Ihr VS-Projekt neu.
